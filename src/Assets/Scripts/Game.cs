@@ -18,7 +18,7 @@ public class Game : MonoBehaviour {
     public VSharedPreferences preferences;
     public GameMode         gameMode;
     public DataBase         db;
-    public WebCamera        webCamera;
+    public VWebCamera       webCamera;
     public VWebCamera       webCamera2;
     public DataSave         dataSave;
 

@@ -67,6 +67,15 @@ public class RxPopup : MonoBehaviour {
 		gameObject.SetActive (false);
 	}
 
+	public void OnOkPopupButton(){
+		VSound.Tap ();
+		if (typePopup == 2) {
+			isPressedOkBtn.Value = true;
+		} else {
+			Advertisement.Show ("rewardedVideo", new ShowOptions { resultCallback = result => getResult.OnNext (result) });
+		}
+	}
+
 	private void show_add_test(){
 		GameObject canvas = new GameObject ();
 		canvas.AddComponent<Canvas> ();
