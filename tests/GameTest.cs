@@ -22,10 +22,10 @@ public class GameTest : IDisposable {
     }
 
     // A new start of the game on the same persistentDataPath; static state is loaded anew.
-    protected void Restart(bool withScene = true) {
+    protected unsafe void Restart(bool withScene = true) {
         Engine.NewScene(path);
         RuntimeHelpers.RunClassConstructor(typeof(Preferences).TypeHandle);
-        typeof(Preferences).TypeInitializer.Invoke(null, null);
+        ((delegate*<void>) typeof(Preferences).TypeInitializer.MethodHandle.GetFunctionPointer())();
         if (withScene) {
             scene = TattooScene.Build();
             scene.Activate();
