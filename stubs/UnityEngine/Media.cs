@@ -24,7 +24,6 @@ namespace UnityEngine {
             return pixels[Math.Clamp(y, 0, height - 1) * width + Math.Clamp(x, 0, width - 1)];
         }
 
-        public Color[] GetPixels() { return pixels.ToArray(); }
         public void SetPixels(Color[] colors) { pixels = colors.ToArray(); }
         public void Apply() { }
 
