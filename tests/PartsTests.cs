@@ -114,7 +114,9 @@ public class PartsTests : GameTest {
         Run("drag gestureOld 840 560 900 600");
         Assert.Equal(new Vector3(60, 40), target.localPosition);
         Run("drag gestureOld 800 560 800 560 900 560 800 660");
-        Assert.Equal(270, target.localEulerAngles.z, 3);
+        Assert.Equal(90, target.localEulerAngles.z, 3);
+        Run("drag gestureOld 800 560 850 560 900 560 950 560");
+        Assert.Equal(90, target.localEulerAngles.z, 3);
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's bridge to Android (UnityEngine.AndroidJavaClass/AndroidJavaObject):
 // each call is logged as "[android] Class.member(args)" and answered from a table that only a
-// test's own call fills, else by a new AndroidJavaObject or default(T).
+// test's own call fills, else by a new AndroidJavaObject or default(T). A new object is named by its
+// class and constructor's arguments.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -11,7 +12,7 @@ namespace UnityEngine {
         private string className;
 
         public AndroidJavaObject(string className, params object[] args) {
-            this.className = className;
+            this.className = args.Length == 0 ? className : className + "(" + string.Join(", ", args) + ")";
         }
 
         public void Call(string methodName, params object[] args) { Answer<object>(methodName, args); }

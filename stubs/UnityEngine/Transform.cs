@@ -19,6 +19,13 @@ namespace UnityEngine {
             set { localPosition = value - (parent ? parent.position : Vector3.zero); }
         }
 
+        public Vector3 lossyScale {
+            get {
+                var p = parent ? parent.lossyScale : Vector3.one;
+                return new Vector3(p.x * localScale.x, p.y * localScale.y, p.z * localScale.z);
+            }
+        }
+
         public Vector3 localEulerAngles {
             get { return localRotation.eulerAngles; }
             set { localRotation = Quaternion.Euler(value); }

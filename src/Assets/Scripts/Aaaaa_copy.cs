@@ -22,6 +22,7 @@ public class VGestureOld : MonoBehaviour {
     public Vector3 targetDownPoint;
     public Vector3 targetRotationV3;
     public Vector3 targetScaleV3;
+    public float downAngle;
 
     public float minScale = .1f;
 
@@ -54,6 +55,15 @@ public class VGestureOld : MonoBehaviour {
                     targetScaleV3 = targetRect.localScale;
                 } else {
                     downPointV3.Value = camera.ScreenToWorldPoint (Input.mousePosition);
+                }
+            }).AddTo(dis);
+
+        image.OnPointerDownAsObservable()
+            .Where(x=>x.pointerId == 1)
+            .Subscribe (x => {
+                if (isLocal) {
+                    targetRotationV3 = targetRect.localRotation.eulerAngles;
+                    downAngle = Mathf.Atan2 (Input.mousePosition.y - x.position.y, Input.mousePosition.x - x.position.x) * Mathf.Rad2Deg;
                 }
             }).AddTo(dis);
 
@@ -116,7 +126,7 @@ public class VGestureOld : MonoBehaviour {
                 var angle2 = Vector2.Angle(first, second);
 
 
-                targetRect.localRotation = Quaternion.Euler (new Vector3 (0, 0, targetRotationV3.z + angle));
+                targetRect.localRotation = Quaternion.Euler (new Vector3 (0, 0, targetRotationV3.z + angle - downAngle));
 
             }
         })
