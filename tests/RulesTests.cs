@@ -17,37 +17,37 @@ public class RulesTests : GameTest {
     }
 
     [Fact]
-    public void IxbeVelParsesStringsAndTimes() {
-        Assert.Equal(new[] { "a", "bc", "d" }, IxbeVel.parseString("a|  bc| d"));
-        Assert.Equal(new[] { "a b", "c" }, IxbeVel.parseString("a b;c", ";"));
-        Assert.Equal("65", IxbeVel.timeString(65.4f, 0));
-        Assert.Equal("01:05", IxbeVel.timeString(65.4f));
-        Assert.Equal("01:05:50", IxbeVel.timeString(65.5f, 2));
+    public void VUtilsParsesStringsAndTimes() {
+        Assert.Equal(new[] { "a", "bc", "d" }, VUtils.parseString("a|  bc| d"));
+        Assert.Equal(new[] { "a b", "c" }, VUtils.parseString("a b;c", ";"));
+        Assert.Equal("65", VUtils.timeString(65.4f, 0));
+        Assert.Equal("01:05", VUtils.timeString(65.4f));
+        Assert.Equal("01:05:50", VUtils.timeString(65.5f, 2));
 
         var list = Enumerable.Range(0, 20).ToList();
-        IxbeVel.mixList(list);
+        VUtils.mixList(list);
         Assert.Equal(Enumerable.Range(0, 20), list.OrderBy(x => x));
     }
 
     [Fact]
-    public void IxbeVelSpawnsFindsAndDestroysChildren() {
+    public void VUtilsSpawnsFindsAndDestroysChildren() {
         var parent = new GameObject("parent");
         parent.transform.localPosition = new Vector3(10, 20);
         var original = new GameObject("item");
         new GameObject("inner").transform.SetParent(original.transform);
 
-        var local = IxbeVel.spawnObj(original, parent.transform, new Vector3(1, 2), Vector3.one * 2, true);
-        var world = IxbeVel.spawnObj(original, parent.transform, new Vector3(1, 2), Vector3.one, false);
+        var local = VUtils.spawnObj(original, parent.transform, new Vector3(1, 2), Vector3.one * 2, true);
+        var world = VUtils.spawnObj(original, parent.transform, new Vector3(1, 2), Vector3.one, false);
         Assert.Equal(new Vector3(1, 2), local.transform.localPosition);
         Assert.Equal(new Vector3(2, 2, 2), local.transform.localScale);
         Assert.Equal(new Vector3(-9, -18), world.transform.localPosition);
         Assert.Same(parent.transform, world.transform.parent);
 
-        IxbeVel.findChildObj(local.transform, "inner").SetActive(false);
-        Assert.Equal("inner", IxbeVel.findChildObj(local.transform, "inner").name);
-        Assert.Null(IxbeVel.findChildObj(local.transform, "none"));
+        VUtils.findChildObj(local.transform, "inner").SetActive(false);
+        Assert.Equal("inner", VUtils.findChildObj(local.transform, "inner").name);
+        Assert.Null(VUtils.findChildObj(local.transform, "none"));
 
-        IxbeVel.destroyAllChild(parent.transform, world);
+        VUtils.destroyAllChild(parent.transform, world);
         Engine.Frame();
         Assert.Equal(1, parent.transform.childCount);
         Assert.Same(world.transform, parent.transform.GetChild(0));

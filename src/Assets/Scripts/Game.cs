@@ -215,35 +215,35 @@ public class Game : MonoBehaviour {
         for (var i = 0; i < btnChooseList.Count; i++) {
             if (dataSave.itemLockList[i]) {
                 if (db.itemCostList[i] > 0) {
-                    if (IxbeVel.findChildObj(btnChooseList[i].transform, "cost")) {
-                        IxbeVel.findChildObj(btnChooseList[i].transform, "cost")
+                    if (VUtils.findChildObj(btnChooseList[i].transform, "cost")) {
+                        VUtils.findChildObj(btnChooseList[i].transform, "cost")
                             .GetComponent<Text>()
                             .text = db.itemCostList[i].ToString();
                     }
 
-                    if (IxbeVel.findChildObj(btnChooseList[i].transform, "lock")) {
-                        IxbeVel.findChildObj(btnChooseList[i].transform, "lock").SetActive(false);
+                    if (VUtils.findChildObj(btnChooseList[i].transform, "lock")) {
+                        VUtils.findChildObj(btnChooseList[i].transform, "lock").SetActive(false);
                     }
                 } else {
-                    if (IxbeVel.findChildObj(btnChooseList[i].transform, "icon")) {
-                        IxbeVel.findChildObj(btnChooseList[i].transform, "icon").SetActive(false);
+                    if (VUtils.findChildObj(btnChooseList[i].transform, "icon")) {
+                        VUtils.findChildObj(btnChooseList[i].transform, "icon").SetActive(false);
                     }
 
-                    if (IxbeVel.findChildObj(btnChooseList[i].transform, "cost")) {
-                        IxbeVel.findChildObj(btnChooseList[i].transform, "cost").SetActive(false);
+                    if (VUtils.findChildObj(btnChooseList[i].transform, "cost")) {
+                        VUtils.findChildObj(btnChooseList[i].transform, "cost").SetActive(false);
                     }
                 }
             } else {
-                if (IxbeVel.findChildObj(btnChooseList[i].transform, "icon")) {
-                    IxbeVel.findChildObj(btnChooseList[i].transform, "icon").SetActive(false);
+                if (VUtils.findChildObj(btnChooseList[i].transform, "icon")) {
+                    VUtils.findChildObj(btnChooseList[i].transform, "icon").SetActive(false);
                 }
 
-                if (IxbeVel.findChildObj(btnChooseList[i].transform, "cost")) {
-                    IxbeVel.findChildObj(btnChooseList[i].transform, "cost").SetActive(false);
+                if (VUtils.findChildObj(btnChooseList[i].transform, "cost")) {
+                    VUtils.findChildObj(btnChooseList[i].transform, "cost").SetActive(false);
                 }
 
-                if (IxbeVel.findChildObj(btnChooseList[i].transform, "lock")) {
-                    IxbeVel.findChildObj(btnChooseList[i].transform, "lock").SetActive(false);
+                if (VUtils.findChildObj(btnChooseList[i].transform, "lock")) {
+                    VUtils.findChildObj(btnChooseList[i].transform, "lock").SetActive(false);
                 }
             }
         }

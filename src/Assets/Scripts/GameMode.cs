@@ -114,18 +114,18 @@ public class GameMode : MonoBehaviour {
             return;
         }
 
-        IxbeVel.destroyAllChild(tattooContentRect);
+        VUtils.destroyAllChild(tattooContentRect);
         tattooContentRect.anchoredPosition = Vector2.zero;
         disBtn.Clear();
 
         for (var i = 0; i < game.db.tattooNumInCategory[num] - (num == 0 ? -1 : game.db.tattooNumInCategory[num - 1]); i++) {
             var iii = i + (num == 0 ? 0 : game.db.tattooNumInCategory[num - 1] + 1);
 
-            var itemObj = IxbeVel.spawnObj(tattooItemPrefab, tattooContentRect);
+            var itemObj = VUtils.spawnObj(tattooItemPrefab, tattooContentRect);
             var itemBtn = itemObj.GetComponent<Button>();
             itemBtn.image.sprite = game.db.tattooBtnSpriteList[iii];
 
-            var lockObj = IxbeVel.findChildObj(itemObj.transform, "lockTattoo");
+            var lockObj = VUtils.findChildObj(itemObj.transform, "lockTattoo");
             lockObj.SetActive(game.dataSave.itemLockList[iii]);
 
             itemBtn.OnClickAsObservable().Subscribe(_ => {

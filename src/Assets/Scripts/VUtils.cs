@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-public class IxbeVel : MonoBehaviour {
+public class VUtils : MonoBehaviour {
     public static GameObject findChildObj (Transform trans, string name) {
         var obj = trans.GetComponentsInChildren<Transform> (true).FirstOrDefault (x => x.name == name);
         return obj ? obj.gameObject : null;
