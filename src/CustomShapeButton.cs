@@ -24,7 +24,7 @@ public class CustomShapeButton : MonoBehaviour, ICanvasRaycastFilter
 
     // Convert the screen space point to a local point in the RectTransform
     Vector2 localPoint;
-    RectTransformUtility.ScreenPointToLocalPointInRectangle ((RectTransform)transform, sp, eventCamera, out localPoint);
+    RectTransformUtility.ScreenPointToLocalPointInRectangle (rt, sp, eventCamera, out localPoint);
 
     // Convert the local point to a normalized UV space in the RecTransform
     Vector2 normPoint = new Vector2 (localPoint.x + (rt.pivot.x * rt.rect.width), localPoint.y + (rt.pivot.y * rt.rect.height));
