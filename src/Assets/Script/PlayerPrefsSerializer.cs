@@ -37,8 +37,6 @@ public class PlayerPrefsSerializer
 		
 		MemoryStream memStr2 = new MemoryStream (Convert.FromBase64String (savedData));
 
-		T data = (T)bf.Deserialize (memStr2);
-		
-		return data;
+		return (T)bf.Deserialize (memStr2);
 	}
 }

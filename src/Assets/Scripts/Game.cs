@@ -361,8 +361,7 @@ public class Game : MonoBehaviour {
             return dataSave;
         }
 
-        var dataSaved = (DataSave) PlayerPrefsSerializer.Load("data");
-        return dataSaved;
+        return (DataSave) PlayerPrefsSerializer.Load("data");
     }
 
     public void SaveProgress(DataSave ds) {

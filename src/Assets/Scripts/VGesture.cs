@@ -43,41 +43,39 @@ IPointerDownHandler,IBeginDragHandler,IEndDragHandler
 	}
 
 	public void OnBeginDrag(PointerEventData eventData){
-		var t = eventData;
-		if (t.pointerId == 0) {
-			pointsStartV3 [0] = Pos (t);
+		if (eventData.pointerId == 0) {
+			pointsStartV3 [0] = Pos (eventData);
 			transformDownPosition = this.transform.position;
 			transformDownRotation = this.transform.localRotation.eulerAngles;
 			transformDownScale = this.transform.localScale.x;
 		}
-		if (t.pointerId == 1) {
-			pointsStartV3 [1] = Pos (t);
+		if (eventData.pointerId == 1) {
+			pointsStartV3 [1] = Pos (eventData);
 		}
 	}
 
 	public void OnDrag(PointerEventData data)
 	{
 		
-		var t = data;
-		if (t.pointerId == 0) {
-			pointsV3 [0] = Pos (t);
+		if (data.pointerId == 0) {
+			pointsV3 [0] = Pos (data);
 		}
-		if (t.pointerId == 1) {
-			pointsV3 [1] = Pos (t);
+		if (data.pointerId == 1) {
+			pointsV3 [1] = Pos (data);
 		}
 
 		if (isMoveX || isMoveY) {
 			Vector3 p = Vector3.zero;
 			if (pointsStartV3 [0] != Vector3.zero && pointsStartV3 [1] == Vector3.zero) {
 				p = pointsStartV3 [0];
-				if (isMoveX) {this.transform.DOMoveX(Pos (t).x + transformDownPosition.x - p.x, timeMove);}
-				if (isMoveY) {this.transform.DOMoveY(Pos (t).y + transformDownPosition.y - p.y, timeMove);}
+				if (isMoveX) {this.transform.DOMoveX(Pos (data).x + transformDownPosition.x - p.x, timeMove);}
+				if (isMoveY) {this.transform.DOMoveY(Pos (data).y + transformDownPosition.y - p.y, timeMove);}
 			}
 
 			if (pointsStartV3 [1] != Vector3.zero && pointsStartV3 [0] == Vector3.zero) {
 				p = pointsStartV3 [1];
-				if (isMoveX) {this.transform.DOMoveX(Pos (t).x + transformDownPosition.x - p.x, timeMove);}
-				if (isMoveY) {this.transform.DOMoveY(Pos (t).y + transformDownPosition.y - p.y, timeMove);}
+				if (isMoveX) {this.transform.DOMoveX(Pos (data).x + transformDownPosition.x - p.x, timeMove);}
+				if (isMoveY) {this.transform.DOMoveY(Pos (data).y + transformDownPosition.y - p.y, timeMove);}
 			}
 
 			if (pointsStartV3 [0] != Vector3.zero && pointsStartV3 [1] != Vector3.zero) {
@@ -107,12 +105,11 @@ IPointerDownHandler,IBeginDragHandler,IEndDragHandler
 	}
 
 	public void OnEndDrag(PointerEventData eventData){
-		var t = eventData;
-		if (t.pointerId == 0) {
+		if (eventData.pointerId == 0) {
 			pointsV3 [0] = Vector3.zero;
 			pointsStartV3 [0] = Vector3.zero;
 		}
-		if (t.pointerId == 1) {
+		if (eventData.pointerId == 1) {
 			pointsV3 [1] = Vector3.zero;
 			pointsStartV3 [1] = Vector3.zero;
 		}

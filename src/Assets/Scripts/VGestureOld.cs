@@ -121,11 +121,6 @@ public class VGestureOld : MonoBehaviour {
             if (isLocal) {
                 var angle = Mathf.Atan2 (points[0].position.y - points[1].position.y, points[0].position.x - points[1].position.x) * Mathf.Rad2Deg;
 
-                var first = points[1].position - points[0].position;
-                var second = pointsOld[1].position - pointsOld[0].position;
-                var angle2 = Vector2.Angle(first, second);
-
-
                 targetRect.localRotation = Quaternion.Euler (new Vector3 (0, 0, targetRotationV3.z + angle - downAngle));
 
             }

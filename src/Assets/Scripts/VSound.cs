@@ -57,8 +57,7 @@ public class VSound : MonoBehaviour {
         var audioSource = gameObj.AddComponent<AudioSource> ();
         audioSource.clip = clip;
 
-        var audio3d = gameObj.GetComponent<AudioSource> ();
-        audio3d.playOnAwake = false;
+        audioSource.playOnAwake = false;
 
         gameObj.name = clip.name;
 

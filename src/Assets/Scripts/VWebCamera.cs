@@ -95,9 +95,8 @@ public class VWebCamera : MonoBehaviour {
         if (cameraTexture == null || isPlaying.Value == false) return;
 
         int rotationAngle = cameraTexture.videoRotationAngle;
-        int rotationAngle2 = -rotationAngle;
 
-        rectTransform.localEulerAngles = new Vector3 (0, this.ifFrontCam ? 180 : 0, rotationAngle2);
+        rectTransform.localEulerAngles = new Vector3 (0, this.ifFrontCam ? 180 : 0, -rotationAngle);
 
         int width = cameraTexture.width;
         int height = cameraTexture.height;
