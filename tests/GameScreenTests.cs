@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The game screen's jobs (the issue "Game screen").
+// The game screen's jobs.
 public class GameScreenTests : GameTest {
     private GameMode gm;
 

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The other parts of the scene (the issue "The other parts of the scene").
+// The other parts of the scene.
 public class PartsTests : GameTest {
     public PartsTests() {
         Restart();

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Photo mode's jobs (the issue "Photo mode").
+// Photo mode's jobs.
 public class PhotoTests : GameTest {
     private VWebCamera camera;
     private PhotoMode photo;

@@ -2,7 +2,7 @@ using System.Globalization;
 using UnityEngine;
 using Xunit;
 
-// Buying items, unlocking by ad and coins for ads (the issue "Choose screen and popup").
+// Buying items, unlocking by ad and coins for ads.
 public class PopupTests : GameTest {
     [Fact]
     public void AnOpenItemGoesToTheGame() {

@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Sharing and saving the picture (the issue "Share and save the picture").
+// Sharing and saving the picture.
 public class ShareTests : GameTest {
     private void OpenFinal() {
         Restart();

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The start and the menu's jobs (the issue "Start").
+// The start and the menu's jobs.
 public class StartTests : GameTest {
     private const string Category = "com.nv.mylibrary.Clazz.getVar(com.unity3d.player.UnityPlayer.currentActivity, category";
 
