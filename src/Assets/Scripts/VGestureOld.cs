@@ -89,11 +89,11 @@ public class VGestureOld : MonoBehaviour {
             .Zip(image.OnDragAsObservable().Where(x=>x.pointerId == 1),(id0,id1)=>new {id0,id1})
             .Pairwise()
             .Subscribe(x=>{
-                var zz = x.Current.id0.position - x.Current.id1.position;
-                var vv = x.Previous.id0.position - x.Previous.id1.position;
-                var aa = Vector2.Angle(zz,vv);
+                var current = x.Current.id0.position - x.Current.id1.position;
+                var previous = x.Previous.id0.position - x.Previous.id1.position;
+                var angle = Vector2.Angle(current,previous);
 
-                print(zz + "_____" +vv + "____ " + aa);
+                print(current + "_____" +previous + "____ " + angle);
             })
             .AddTo(dis);
             
